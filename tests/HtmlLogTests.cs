@@ -33,7 +33,7 @@ namespace Microsoft.VALMETRO.Tests
 
             string Html = WriteHtml(Log);
 
-            Assert.Contains("<div class=\"ToolName\">\n\t\t\t\tMeter Tool", Html.Replace("\r", ""));
+            Assert.Matches("<div class=\"ToolName\">\\s*Meter Tool\\s*</div>", Html);
             Assert.Contains("(c) Us", Html);
             Assert.Contains(">As is.</p>", Html);
             Assert.Matches("<a href=\"#Test0\">Power</a></td>" + Cell("RST_Data_Cx", "3") + Cell("RST_Data_Cx", "2") + Cell("RST_Data_Cx", "0")
