@@ -130,7 +130,7 @@ namespace Microsoft.VALMETRO
 			int PassCount;
 			int FailCount;
 			int WarnCount;
-			int Testi = 0;
+			int TestCaseNumber = 0;
 
 			htmlWriter.AddStyleAttribute( "margin-top", "150px" );
 			htmlWriter.AddAttribute( "id", string.Format( Utilities.GetFormatProvider(), "Test{0}", TableNumber ) );
@@ -197,7 +197,7 @@ namespace Microsoft.VALMETRO
 				htmlWriter.RenderBeginTag( HtmlTextWriterTag.Tr );
 				htmlWriter.AddAttribute( "class", "RST_Data_C1" );
 				htmlWriter.RenderBeginTag( HtmlTextWriterTag.Td );
-				htmlWriter.AddAttribute( "href", string.Format( Utilities.GetFormatProvider(), "#Test{0}TestCase{1}", TableNumber, Testi ) );
+				htmlWriter.AddAttribute( "href", string.Format( Utilities.GetFormatProvider(), "#Test{0}TestCase{1}", TableNumber, TestCaseNumber ) );
 				htmlWriter.RenderBeginTag( HtmlTextWriterTag.A );
 				htmlWriter.WriteEncodedText( xTestCase.SelectSingleNode( "TestcaseName" ).InnerText );
 				htmlWriter.RenderEndTag(); //Close A
@@ -240,7 +240,7 @@ namespace Microsoft.VALMETRO
 
 
 
-				Testi++;
+				TestCaseNumber++;
 			}
 
 			// Write overall counts
@@ -248,7 +248,7 @@ namespace Microsoft.VALMETRO
 			FailCount = int.Parse( xTest.GetAttribute( "FailureCount" ), Utilities.GetFormatProvider() );
 			WarnCount = int.Parse( xTest.GetAttribute( "WarningCount" ), Utilities.GetFormatProvider() );
 			TotalMessages = PassCount + FailCount + WarnCount;
-			float PassRate2 = Convert.ToSingle( PassCount) / Convert.ToSingle( FailCount + PassCount);
+			float OverallPassRate = Convert.ToSingle( PassCount) / Convert.ToSingle( FailCount + PassCount);
 
 			htmlWriter.RenderBeginTag( HtmlTextWriterTag.Tr );
 			htmlWriter.AddAttribute( "class", "RST_Data_C1" );
@@ -289,7 +289,7 @@ namespace Microsoft.VALMETRO
 			htmlWriter.AddStyleAttribute("background-color", FailCount > 0?Color_Fail:Color_Pass);
 
 			htmlWriter.RenderBeginTag( HtmlTextWriterTag.Td );
-			htmlWriter.WriteEncodedText( PassRate2.ToString( "P1", Utilities.GetFormatProvider() ) );
+			htmlWriter.WriteEncodedText( OverallPassRate.ToString( "P1", Utilities.GetFormatProvider() ) );
 			htmlWriter.RenderEndTag(); //Close TD
 
 			htmlWriter.RenderEndTag();//Close TR
@@ -299,7 +299,7 @@ namespace Microsoft.VALMETRO
 			htmlWriter.RenderEndTag(); //Close TBODY
 			htmlWriter.RenderEndTag(); //Close Table
 
-			Testi = 0;
+			TestCaseNumber = 0;
 			foreach( XmlElement xTestCase in xTest.SelectNodes( "TestCases/TestCase" ) )
 			{
 				htmlWriter.AddStyleAttribute( "margin-left", "6%" );
@@ -324,7 +324,7 @@ namespace Microsoft.VALMETRO
 				htmlWriter.RenderEndTag();
 
 				htmlWriter.AddAttribute( "class", "MT" );
-				htmlWriter.AddAttribute( "id", string.Format( Utilities.GetFormatProvider(), "Test{0}TestCase{1}", TableNumber, Testi ) );
+				htmlWriter.AddAttribute( "id", string.Format( Utilities.GetFormatProvider(), "Test{0}TestCase{1}", TableNumber, TestCaseNumber ) );
 				htmlWriter.RenderBeginTag( HtmlTextWriterTag.Table );
 				htmlWriter.RenderBeginTag( HtmlTextWriterTag.Thead );
 
@@ -382,7 +382,7 @@ namespace Microsoft.VALMETRO
 				htmlWriter.RenderEndTag(); //Close Details table
 				htmlWriter.RenderEndTag(); //close MT_Div
 
-				Testi++;
+				TestCaseNumber++;
 			}
 
 			htmlWriter.RenderEndTag(); //Close Div
