@@ -17,32 +17,28 @@ namespace Microsoft.VALMETRO
         {
             get
             {
-                IEnumerable<Message> Messages = this.AllMessages.OfType<Message>();
-                return Messages.ToList();
+                return this.AllMessages.OfType<Message>().ToList();
             }
         }
         internal List<Warning> Warnings
         {
             get
             {
-                IEnumerable<Warning> Warnings = this.AllMessages.OfType<Warning>();
-                return Warnings.ToList();
+                return this.AllMessages.OfType<Warning>().ToList();
             }
         }
         internal List<Failure> Failures
         {
             get
             {
-                IEnumerable<Failure> Failures = this.AllMessages.OfType<Failure>();
-                return Failures.ToList();
+                return this.AllMessages.OfType<Failure>().ToList();
             }
         }
         internal List<Pass> Passes
         {
             get
             {
-                IEnumerable<Pass> Passes = this.AllMessages.OfType<Pass>();
-                return Passes.ToList();
+                return this.AllMessages.OfType<Pass>().ToList();
             }
         }
         internal int MessageCount
